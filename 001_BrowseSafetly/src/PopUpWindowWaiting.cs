@@ -176,21 +176,23 @@ namespace BrowseSafetly
 			this.Location = new Point(screenXRezolution-this.Width, screenYRezolution);
 			//Brind upper window in fron of the TaskBar
 			Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);
-					
-			this.Show();
+
+			// The window was made on the thread that built this form, so that thread shows and
+			// repaints it.
+			this.Invoke(new MethodInvoker(this.Show));
 
 			//Attach this window to the right down corner of the screen
 			for(int i=0;i<this.Height;i=i+6)	
 			{
 				this.Location = new Point(this.Location.X, screenYRezolution-i);
-				this.Refresh();
+				this.Invoke(new MethodInvoker(this.Refresh));
 				Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);					
 			}
 
 			while(!flagWorkingDuringRefreshingInternetOptions)
 			{
 				Thread.Sleep(50);
-				this.Refresh();
+				this.Invoke(new MethodInvoker(this.Refresh));
 				Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);					
 			}
 			
@@ -202,12 +204,16 @@ namespace BrowseSafetly
 		public void HideMe()
 		{
 			flagWorkingDuringRefreshingInternetOptions=true;
+			// The keep-alive loop ends before the form is moved and closed, so it never reaches
+			// the handle of a closed form.
+			if(secondThread!=null)
+				secondThread.Join();
 
 			//Detach this window from the right down corner of the screen	
 			for(int i=this.Height;i>0;i=i-6)
 			{
 				this.Location = new Point(this.Location.X, screenYRezolution-i);
-				this.Refresh();
+				this.Invoke(new MethodInvoker(this.Refresh));
 				Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);					
 			}
 

@@ -9,6 +9,10 @@ namespace BrowseSafetly
 	/// </summary>
 	public class Win32Api
 	{
+		public const uint WM_CLOSE			=0x0010;
+		public const uint WM_LBUTTONDOWN	=0x0201;
+		public const uint WM_LBUTTONUP		=0x0202;
+
 		[DllImport("user32.dll")]
 		public static extern int SendMessage(IntPtr hWnd, uint Msg, int wParam, int lParam);
 		

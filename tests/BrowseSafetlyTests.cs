@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using NUnit.Framework;
+
+namespace BrowseSafetly.Tests
+{
+	[TestFixture]
+	public class BrowseSafetlyTests
+	{
+		private static readonly string[] SecureBrowsingValues =
+			{ "2001", "2004", "1001", "1004", "1200", "1201", "1405", "1402", "1407" };
+
+		[SetUp]
+		public void ClearZoneKey()
+		{
+			RunningProgram.ClearZoneKey();
+		}
+
+		[Test]
+		public void StartShowsTheStatesOfTheZoneKey()
+		{
+			using(RegistryKey key = Registry.CurrentUser.CreateSubKey(RunningProgram.ZoneKey))
+			{
+				key.SetValue("1400", 3);
+				foreach(string name in SecureBrowsingValues)
+					key.SetValue(name, 3);
+			}
+			using(RunningProgram program = new RunningProgram())
+			{
+				Assert.AreEqual("Enable Active Scripting", program.Item("menuItemActiveScriptng").Text);
+				Assert.AreEqual("Disable Secure Browsing", program.Item("menuItemSecureBrowsing").Text);
+				Assert.AreEqual("Active Scripting - Disabled!\nSecurity Browsing - Enabled!", program.Tooltip);
+			}
+		}
+
+		[Test]
+		public void StartWithoutZoneKeyReadsMissingValuesAsZero()
+		{
+			using(RunningProgram program = new RunningProgram())
+			{
+				Assert.AreEqual("Disable Active Scripting", program.Item("menuItemActiveScriptng").Text);
+				Assert.AreEqual("Enable Secure Browsing", program.Item("menuItemSecureBrowsing").Text);
+				Assert.AreEqual("Active Scripting - Enabled!\nSecurity Browsing - Disabled!", program.Tooltip);
+			}
+		}
+
+		[Test]
+		public void TutorialShowsTheUsageText()
+		{
+			using(RunningProgram program = new RunningProgram())
+			{
+				program.Click("menuItemTutorial");
+				string box = RunningProgram.CloseMessageBoxes(1)[0];
+				StringAssert.StartsWith("Some explanation for successful work with this program, Internet Explorer and Internet|1.Disabled Active Scripting", box);
+			}
+		}
+
+		[Test]
+		public void AboutOpensAndItsOkClosesIt()
+		{
+			using(RunningProgram program = new RunningProgram())
+			{
+				program.Click("menuItemAbout");
+				RunningProgram.WaitFor(() => program.Field("formAbout") != null, 10, "the About dialog");
+				Form about = (Form)program.Field("formAbout");
+				Assert.AreEqual("About", about.Text);
+				RunningProgram.WaitFor(() => about.Visible, 10, "the About dialog to show");
+				about.BeginInvoke(new MethodInvoker(((Button)about.AcceptButton).PerformClick));
+				RunningProgram.WaitFor(() => program.Field("formAbout") == null && about.IsDisposed, 10, "the About dialog to close");
+			}
+		}
+
+		[Test]
+		public void ActiveScriptingToggleWritesAndAppliesBothWays()
+		{
+			using(RunningProgram program = new RunningProgram())
+			{
+				ToggleAndWait(program, "menuItemActiveScriptng");
+				Assert.AreEqual(3, RunningProgram.ZoneValue("1400"));
+				Assert.AreEqual("Enable Active Scripting", program.Item("menuItemActiveScriptng").Text);
+				StringAssert.StartsWith("Active Scripting  -Disabled!", program.Tooltip);
+				ToggleAndWait(program, "menuItemActiveScriptng");
+				Assert.AreEqual(0, RunningProgram.ZoneValue("1400"));
+				Assert.AreEqual("Disable Active Scripting", program.Item("menuItemActiveScriptng").Text);
+				StringAssert.StartsWith("Active Scripting - Enabled!", program.Tooltip);
+			}
+		}
+
+		[Test]
+		public void SecureBrowsingToggleWritesItsValuesAndApplies()
+		{
+			using(RunningProgram program = new RunningProgram())
+			{
+				ToggleAndWait(program, "menuItemSecureBrowsing");
+				foreach(string name in SecureBrowsingValues)
+					Assert.AreEqual(3, RunningProgram.ZoneValue(name), name);
+				Assert.AreEqual(0x10000, RunningProgram.ZoneValue("1E05"));
+				Assert.AreEqual("Disable Secure Browsing", program.Item("menuItemSecureBrowsing").Text);
+				StringAssert.StartsWith("Secure Browsing - Enabled!", program.Tooltip);
+			}
+		}
+
+		/// <summary>
+		/// Clicks a toggle and waits for its whole run: both toggles are enabled again once the
+		/// status popup has closed, and the Internet Options stand-in is gone.
+		/// </summary>
+		private static void ToggleAndWait(RunningProgram program, string item)
+		{
+			program.Click(item);
+			RunningProgram.WaitFor(() => !program.Item(item).Enabled, 10, "the toggles to be disabled");
+			RunningProgram.WaitFor(() => program.Item("menuItemActiveScriptng").Enabled &&
+				program.Item("menuItemSecureBrowsing").Enabled, 30, "the run to end");
+			Assert.AreEqual(IntPtr.Zero, Win32Api.FindWindow("#32770", "Internet Properties"));
+			Assert.AreEqual(IntPtr.Zero, Win32Api.FindWindow("#32770", "Security Settings"));
+		}
+
+		[Test]
+		public void DoubleClickShowsTheStatusPopupAndEnablesTheTogglesAfter()
+		{
+			using(RunningProgram program = new RunningProgram())
+			{
+				NotifyIcon icon = (NotifyIcon)program.Field("notifyIcon");
+				MethodInfo doubleClick = typeof(NotifyIcon).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance);
+				program.Form.BeginInvoke(new MethodInvoker(() => doubleClick.Invoke(icon, new object[] { EventArgs.Empty })));
+				RunningProgram.WaitFor(() => program.Field("formPopUpWindowNotify") != null, 10, "the status popup");
+				Assert.IsFalse(program.Item("menuItemActiveScriptng").Enabled);
+				RunningProgram.WaitFor(() => program.Field("formPopUpWindowNotify") == null, 15, "the status popup to close");
+				Assert.IsTrue(program.Item("menuItemActiveScriptng").Enabled);
+				Assert.IsTrue(program.Item("menuItemSecureBrowsing").Enabled);
+			}
+		}
+
+		[Test]
+		public void ExitEndsTheProgram()
+		{
+			using(RunningProgram program = new RunningProgram())
+			{
+				program.Click("menuItemExit");
+				Assert.IsTrue(program.Ended(10000));
+			}
+		}
+	}
+}
