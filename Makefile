@@ -19,6 +19,6 @@ check: all
 	xbuild /nologo /v:minimal tests/BrowseSafetly.Tests.csproj
 	rm -rf $(BIN)/home && mkdir $(BIN)/home
 	HOME=$(CURDIR)/$(BIN)/home PATH=$(CURDIR)/$(BIN):$$PATH xvfb-run -a -s "-screen 0 1024x768x24" \
-		sh -c 'trayer & sleep 1; nunit-console -nologo -noshadow $(BIN)/BrowseSafetly.Tests.dll'
+		sh -c 'trayer & sleep 1; nunit-console -nologo -noshadow -noresult $(BIN)/BrowseSafetly.Tests.dll'
 
 .PHONY: all check
