@@ -118,6 +118,34 @@ namespace BrowseSafetly.Tests
 		}
 
 		[Test]
+		public void ToggleSaysToRunTheDialogsFirstWhenTheyDoNotOpen()
+		{
+			// An Internet Options that opens no window stands for a while in bin/, where the
+			// program looks first; copied from an executable, it keeps the right to run.
+			string standIn = Path.Combine(Path.GetDirectoryName(typeof(RunningProgram).Assembly.Location), "inetcpl.cpl");
+			File.Move(standIn, standIn + ".aside");
+			File.Copy("/bin/true", standIn);
+			File.WriteAllText(standIn, "#!/bin/sh\nsleep 5\n");
+			try
+			{
+				using(RunningProgram program = new RunningProgram())
+				{
+					program.Click("menuItemActiveScriptng");
+					CollectionAssert.AreEquivalent(new string[] {
+						"|First run 'Internet Options' and then start the program again",
+						"|First run 'Security Settings' from 'Internet Options' and then start the program again" },
+						RunningProgram.CloseMessageBoxes(2));
+					((PopUpWindowWaiting)program.Field("formPopUpWindowWaiting")).HideMe();
+				}
+			}
+			finally
+			{
+				File.Delete(standIn);
+				File.Move(standIn + ".aside", standIn);
+			}
+		}
+
+		[Test]
 		public void DoubleClickShowsTheStatusPopupAndEnablesTheTogglesAfter()
 		{
 			using(RunningProgram program = new RunningProgram())

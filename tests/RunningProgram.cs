@@ -61,6 +61,10 @@ namespace BrowseSafetly.Tests
 			if(!Ended(0))
 				Form.Invoke(new MethodInvoker(Form.Close));
 			Assert.IsTrue(Ended(10000), "the program did not end");
+			// Sends on what Mono's X connection still holds, the closed window's end among it, so
+			// that the tests after this one see no window of it.
+			Application.DoEvents();
+			Assert.AreEqual(IntPtr.Zero, Win32Api.FindWindow(null, Form.Text), "the program's window is left");
 		}
 
 		public static void WaitFor(Func<bool> condition, int seconds, string what)
@@ -79,22 +83,23 @@ namespace BrowseSafetly.Tests
 		/// </summary>
 		public static List<string> CloseMessageBoxes(int count)
 		{
-			List<string> seen = new List<string>();
-			List<Form> closed = new List<Form>();
+			List<Form> boxes = null;
 			WaitFor(delegate
 			{
-				foreach(Form form in Forms())
-				{
-					if(form.GetType().Name != "MessageBoxForm" || closed.Contains(form) || !form.Visible)
-						continue;
-					FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-					seen.Add(form.Text + "|" + text.GetValue(form));
-					closed.Add(form);
-					form.BeginInvoke(new MethodInvoker(form.Close));
-				}
-				return seen.Count >= count;
+				boxes = Forms().FindAll(form => form.GetType().Name == "MessageBoxForm" && form.Visible);
+				return boxes.Count >= count;
 			}, 15, count + " message boxes");
-			WaitFor(() => closed.TrueForAll(form => !form.Visible), 10, "the message boxes to close");
+			// The newest first, as a person closes boxes that open one over the other: Mono ends
+			// a modal loop only once the loops opened inside it have ended.
+			boxes.Reverse();
+			List<string> seen = new List<string>();
+			foreach(Form box in boxes)
+			{
+				FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				seen.Add(box.Text + "|" + text.GetValue(box));
+				box.BeginInvoke(new MethodInvoker(box.Close));
+				WaitFor(() => !box.Visible, 10, "the message box to close");
+			}
 			return seen;
 		}
 

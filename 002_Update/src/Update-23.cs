@@ -27,7 +27,7 @@ namespace Update
 				IntPtr hWnd = (IntPtr)0;
 				do
 				{
-					hWnd = Win32Api.FindWindow("WindowsForms10.Window.8.app3", "Change IE Security Settings Like Active Scripting Without Close Current IE Window");	// program main window (if the window is already closed FindWindow function will return NULL)
+					hWnd = Win32Api.FindWindow(null, "Change IE Security Settings Like Active Scripting Without Close Current IE Window");	// program main window (if the window is already closed FindWindow function will return NULL)
 					Win32Api.SendMessage(hWnd, 0x0010, 0, 0);	// WM_CLOSE: force to close the window
 				}while(hWnd != (IntPtr)0);
 				
