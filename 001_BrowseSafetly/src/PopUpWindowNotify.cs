@@ -151,6 +151,10 @@ namespace BrowseSafetly
 			{
 				if(secondThread==null)
 				{
+					// The window is made on the caller's thread, which runs the program's message
+					// loop; the slide thread hands every change of the form to that thread, as
+					// Mono's forms break when two threads change one window at once.
+					this.CreateHandle();
 					secondThread=new Thread(new ThreadStart(ShowMe_Threading));
 					secondThread.Start();
 				}
@@ -173,63 +177,67 @@ namespace BrowseSafetly
 		}
 
 		/// <summary>
-		/// Runs on the worker thread: it sizes and centres the labels, slides the form up, holds
-		/// it, slides it back down and closes it. It clears secondThread before closing so that
+		/// Runs on the worker thread, which hands each change of the form to the thread that made
+		/// it: it sizes and centres the labels, slides the form up, holds it, slides it back down
+		/// and closes it. It clears secondThread before closing so that
 		/// ShowMe can start again.
 		/// </summary>
 		private void ShowMe_Threading()
 		{
-			//labelActiveScriptingHead
-			labelActiveScriptingHead.AutoSize=true;
-			// Switching AutoSize on makes the label take its text width. Five pixels are added as
-			// margin, and AutoSize is switched off again so the Fixed3D border keeps that size.
-			// For example, a label 96 wide becomes 101.
-			this.labelActiveScriptingHead.Size = new System.Drawing.Size(this.labelActiveScriptingHead.Size.Width+5, this.labelActiveScriptingHead.Size.Height);
-			labelActiveScriptingHead.AutoSize=false;
-			// Centres the label horizontally and keeps its designer Y. With a form 153 wide and a
-			// label 101 wide, X = 76 - 50 = 26.
-			this.labelActiveScriptingHead.Location = new System.Drawing.Point(this.Width/2-labelActiveScriptingHead.Width/2, this.labelActiveScriptingHead.Location.Y);
+			int ScreenXRes=0,ScreenYRes=0;
+			this.Invoke(new MethodInvoker(delegate
+			{
+				//labelActiveScriptingHead
+				labelActiveScriptingHead.AutoSize=true;
+				// Switching AutoSize on makes the label take its text width. Five pixels are added as
+				// margin, and AutoSize is switched off again so the Fixed3D border keeps that size.
+				// For example, a label 96 wide becomes 101.
+				this.labelActiveScriptingHead.Size = new System.Drawing.Size(this.labelActiveScriptingHead.Size.Width+5, this.labelActiveScriptingHead.Size.Height);
+				labelActiveScriptingHead.AutoSize=false;
+				// Centres the label horizontally and keeps its designer Y. With a form 153 wide and a
+				// label 101 wide, X = 76 - 50 = 26.
+				this.labelActiveScriptingHead.Location = new System.Drawing.Point(this.Width/2-labelActiveScriptingHead.Width/2, this.labelActiveScriptingHead.Location.Y);
 
-			//labelActiveScriptingBody
-			labelActiveScriptingBody.AutoSize=true;
-			this.labelActiveScriptingBody.Size = new System.Drawing.Size(this.labelActiveScriptingBody.Size.Width+5, this.labelActiveScriptingBody.Size.Height);
-			labelActiveScriptingBody.AutoSize=false;
-			this.labelActiveScriptingBody.Location = new System.Drawing.Point(this.Width/2-labelActiveScriptingBody.Width/2, this.labelActiveScriptingBody.Location.Y);
+				//labelActiveScriptingBody
+				labelActiveScriptingBody.AutoSize=true;
+				this.labelActiveScriptingBody.Size = new System.Drawing.Size(this.labelActiveScriptingBody.Size.Width+5, this.labelActiveScriptingBody.Size.Height);
+				labelActiveScriptingBody.AutoSize=false;
+				this.labelActiveScriptingBody.Location = new System.Drawing.Point(this.Width/2-labelActiveScriptingBody.Width/2, this.labelActiveScriptingBody.Location.Y);
 
-			//labelSecureBrowsingHead
-			labelSecureBrowsingHead.AutoSize=true;
-			this.labelSecureBrowsingHead.Size = new System.Drawing.Size(this.labelSecureBrowsingHead.Size.Width+5, this.labelSecureBrowsingHead.Size.Height);
-			labelSecureBrowsingHead.AutoSize=false;
-			this.labelSecureBrowsingHead.Location = new System.Drawing.Point(this.Width/2-labelSecureBrowsingHead.Width/2, this.labelSecureBrowsingHead.Location.Y);
+				//labelSecureBrowsingHead
+				labelSecureBrowsingHead.AutoSize=true;
+				this.labelSecureBrowsingHead.Size = new System.Drawing.Size(this.labelSecureBrowsingHead.Size.Width+5, this.labelSecureBrowsingHead.Size.Height);
+				labelSecureBrowsingHead.AutoSize=false;
+				this.labelSecureBrowsingHead.Location = new System.Drawing.Point(this.Width/2-labelSecureBrowsingHead.Width/2, this.labelSecureBrowsingHead.Location.Y);
 
-			//labelSecureBrowsingBody
-			labelSecureBrowsingBody.AutoSize=true;
-			this.labelSecureBrowsingBody.Size = new System.Drawing.Size(this.labelSecureBrowsingBody.Size.Width+5, this.labelSecureBrowsingBody.Size.Height);
-			labelSecureBrowsingBody.AutoSize=false;
-			this.labelSecureBrowsingBody.Location = new System.Drawing.Point(this.Width/2-labelSecureBrowsingBody.Width/2, this.labelSecureBrowsingBody.Location.Y);
+				//labelSecureBrowsingBody
+				labelSecureBrowsingBody.AutoSize=true;
+				this.labelSecureBrowsingBody.Size = new System.Drawing.Size(this.labelSecureBrowsingBody.Size.Width+5, this.labelSecureBrowsingBody.Size.Height);
+				labelSecureBrowsingBody.AutoSize=false;
+				this.labelSecureBrowsingBody.Location = new System.Drawing.Point(this.Width/2-labelSecureBrowsingBody.Width/2, this.labelSecureBrowsingBody.Location.Y);
 
-			// Works only while the form still sits at its CenterScreen start position. Doubling
-			// the screen X of the form's centre then gives the screen width, so a centre at 512
-			// yields 1024. The same applies to the height from the vertical centre.
-			int ScreenXRes=this.PointToScreen(new Point(this.Width/2,0)).X*2;
-			int ScreenYRes=this.PointToScreen(new Point(0,this.Height/2)).Y*2;
-			// These fixed offsets pull the resting spot in from the right and bottom edges. Moving
-			// the form before this point would make the doubled values meaningless.
-			ScreenXRes=ScreenXRes-3;
-			ScreenYRes=ScreenYRes-7;
+				// Works only while the form still sits at its CenterScreen start position. Doubling
+				// the screen X of the form's centre then gives the screen width, so a centre at 512
+				// yields 1024. The same applies to the height from the vertical centre.
+				ScreenXRes=this.PointToScreen(new Point(this.Width/2,0)).X*2;
+				ScreenYRes=this.PointToScreen(new Point(0,this.Height/2)).Y*2;
+				// These fixed offsets pull the resting spot in from the right and bottom edges. Moving
+				// the form before this point would make the doubled values meaningless.
+				ScreenXRes=ScreenXRes-3;
+				ScreenYRes=ScreenYRes-7;
 
-			//The most top form location when access to him become accessible 			
-			this.Location = new Point(ScreenXRes-this.Width, ScreenYRes);
-			//Brind upper window in fron of the TaskBar
-			Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);
+				//The most top form location when access to him become accessible 			
+				this.Location = new Point(ScreenXRes-this.Width, ScreenYRes);
+				//Brind upper window in fron of the TaskBar
+				Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);
 					
-			this.Show();
+				this.Show();
+			}));
 
 			//Attach this window to the right down corner of the screen
 			for(int i=0;i<this.Height;i=i+5)
 			{
-				this.Location = new Point(this.Location.X, ScreenYRes-i);
-				this.Refresh();
+				this.Invoke(new MethodInvoker(delegate { this.Location = new Point(this.Location.X, ScreenYRes-i); this.Refresh(); }));
 				// Flag 0x0040 is SWP_SHOWWINDOW. Passing the taskbar handle as hWndInsertAfter
 				// puts this window right after the taskbar in the z-order on every step.
 				Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);					
@@ -241,13 +249,12 @@ namespace BrowseSafetly
 			//Detach this window from the right down corner of the screen	
 			for(int i=this.Height;i>0;i=i-5)
 			{
-				this.Location = new Point(this.Location.X, ScreenYRes-i);
-				this.Refresh();
+				this.Invoke(new MethodInvoker(delegate { this.Location = new Point(this.Location.X, ScreenYRes-i); this.Refresh(); }));
 				Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);					
 			}
 			
 			secondThread=null;
-			this.Close();
+			this.Invoke(new MethodInvoker(this.Close));
 		}
 
 		protected override void OnPaint(PaintEventArgs e)

@@ -177,15 +177,14 @@ namespace BrowseSafetly
 			//Brind upper window in fron of the TaskBar
 			Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);
 
-			// The window was made on the thread that built this form, so that thread shows and
-			// repaints it.
+			// The window was made on the thread that built this form, so that thread shows, moves,
+			// repaints and closes it: Mono's forms break when two threads change one window at once.
 			this.Invoke(new MethodInvoker(this.Show));
 
 			//Attach this window to the right down corner of the screen
 			for(int i=0;i<this.Height;i=i+6)	
 			{
-				this.Location = new Point(this.Location.X, screenYRezolution-i);
-				this.Invoke(new MethodInvoker(this.Refresh));
+				this.Invoke(new MethodInvoker(delegate { this.Location = new Point(this.Location.X, screenYRezolution-i); this.Refresh(); }));
 				Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);					
 			}
 
@@ -212,13 +211,12 @@ namespace BrowseSafetly
 			//Detach this window from the right down corner of the screen	
 			for(int i=this.Height;i>0;i=i-6)
 			{
-				this.Location = new Point(this.Location.X, screenYRezolution-i);
-				this.Invoke(new MethodInvoker(this.Refresh));
+				this.Invoke(new MethodInvoker(delegate { this.Location = new Point(this.Location.X, screenYRezolution-i); this.Refresh(); }));
 				Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);					
 			}
 
 			secondThread=null;
-			this.Close();
+			this.Invoke(new MethodInvoker(this.Close));
 		}
 
 		protected override void OnPaint(PaintEventArgs e)
