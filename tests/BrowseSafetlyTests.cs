@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using NUnit.Framework;
@@ -118,6 +121,48 @@ namespace BrowseSafetly.Tests
 		}
 
 		[Test]
+		public void ToggleClosesInternetOptionsLeftOpenWithItsSecuritySettings()
+		{
+			Process.Start("inetcpl.cpl");
+			IntPtr left = IntPtr.Zero;
+			RunningProgram.WaitFor(() => (left = Win32Api.FindWindow("#32770", "Internet Properties")) != IntPtr.Zero, 10, "Internet Options");
+			// The click on Custom Level is answered only once Security Settings has closed.
+			new Thread(() => Win32Api.EnumChildWindows(left, new Win32Api.CallBack(ClickCustomLevel), 0)) { IsBackground = true }.Start();
+			RunningProgram.WaitFor(() => Win32Api.FindWindow("#32770", "Security Settings") != IntPtr.Zero, 10, "Security Settings");
+			using(RunningProgram program = new RunningProgram())
+				ToggleAndWait(program, "menuItemActiveScriptng");
+		}
+
+		private static bool ClickCustomLevel(IntPtr hwnd, int lParam)
+		{
+			StringBuilder text = new StringBuilder(256);
+			Win32Api.GetWindowText(hwnd, text, text.Capacity);
+			if(text.ToString() == "&Custom Level...")
+			{
+				Win32Api.SendMessage(hwnd, Win32Api.WM_LBUTTONDOWN, 0, null);
+				Win32Api.SendMessage(hwnd, Win32Api.WM_LBUTTONUP, 0, null);
+			}
+			return true;
+		}
+
+		[Test]
+		public void PleaseWaitStaysUpWhenClosedBeforeTheRunEnds()
+		{
+			using(RunningProgram program = new RunningProgram())
+			{
+				program.Form.BeginInvoke(new MethodInvoker(delegate
+				{
+					program.Item("menuItemSecureBrowsing").PerformClick();
+					// As its window's close button or Alt+F4 asks.
+					((Form)program.Field("formPopUpWindowWaiting")).Close();
+				}));
+				RunningProgram.WaitFor(() => !program.Item("menuItemSecureBrowsing").Enabled, 10, "the toggles to be disabled");
+				RunningProgram.WaitFor(() => program.Item("menuItemActiveScriptng").Enabled &&
+					program.Item("menuItemSecureBrowsing").Enabled, 30, "the run to end");
+			}
+		}
+
+		[Test]
 		public void ToggleSaysToRunTheDialogsFirstWhenTheyDoNotOpen()
 		{
 			// An Internet Options that opens no window stands for a while in bin/, where the
@@ -135,7 +180,9 @@ namespace BrowseSafetly.Tests
 						"|First run 'Internet Options' and then start the program again",
 						"|First run 'Security Settings' from 'Internet Options' and then start the program again" },
 						RunningProgram.CloseMessageBoxes(2));
-					((PopUpWindowWaiting)program.Field("formPopUpWindowWaiting")).HideMe();
+					RunningProgram.WaitFor(() => program.Field("formPopUpWindowWaiting") == null &&
+						program.Item("menuItemActiveScriptng").Enabled && program.Item("menuItemSecureBrowsing").Enabled,
+						10, "'Please wait' to go and the toggles to be enabled");
 				}
 			}
 			finally
@@ -168,6 +215,24 @@ namespace BrowseSafetly.Tests
 			{
 				program.Click("menuItemExit");
 				Assert.IsTrue(program.Ended(10000));
+			}
+		}
+
+		[Test]
+		public void ExitWhilePleaseWaitIsUpEndsItsThreadToo()
+		{
+			using(RunningProgram program = new RunningProgram())
+			{
+				Thread slide = null;
+				program.Form.Invoke(new MethodInvoker(delegate
+				{
+					program.Item("menuItemActiveScriptng").PerformClick();
+					object waiting = program.Field("formPopUpWindowWaiting");
+					slide = (Thread)waiting.GetType().GetField("secondThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(waiting);
+					program.Item("menuItemExit").PerformClick();
+				}));
+				Assert.IsTrue(program.Ended(10000));
+				Assert.IsTrue(slide.Join(10000), "'Please wait' goes on");
 			}
 		}
 	}

@@ -59,7 +59,7 @@ namespace BrowseSafetly.Tests
 		public void Dispose()
 		{
 			if(!Ended(0))
-				Form.Invoke(new MethodInvoker(Form.Close));
+				Form.BeginInvoke(new MethodInvoker(Form.Close));
 			Assert.IsTrue(Ended(10000), "the program did not end");
 			// Sends on what Mono's X connection still holds, the closed window's end among it, so
 			// that the tests after this one see no window of it.

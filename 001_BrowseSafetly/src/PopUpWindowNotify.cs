@@ -40,6 +40,9 @@ namespace BrowseSafetly
 		{
 			if(disposing)
 			{
+				// A slide thread still running is stopped before the form it moves is gone.
+				if(secondThread!=null)
+					secondThread.Abort();
 				if(components != null)
 				{
 					components.Dispose();
@@ -149,7 +152,9 @@ namespace BrowseSafetly
 			
 			try
 			{
-				if(secondThread==null)
+				// Read once, as the slide thread clears it when it ends.
+				Thread runningThread=secondThread;
+				if(runningThread==null)
 				{
 					// The window is made on the caller's thread, which runs the program's message
 					// loop; the slide thread hands every change of the form to that thread, as
@@ -160,9 +165,9 @@ namespace BrowseSafetly
 				}
 				else
 				{
-					if(secondThread.IsAlive)
+					if(runningThread.IsAlive)
 					{
-						secondThread.Abort();
+						runningThread.Abort();
 					}
 					secondThread=null; 
 				}					
@@ -216,13 +221,13 @@ namespace BrowseSafetly
 				labelSecureBrowsingBody.AutoSize=false;
 				this.labelSecureBrowsingBody.Location = new System.Drawing.Point(this.Width/2-labelSecureBrowsingBody.Width/2, this.labelSecureBrowsingBody.Location.Y);
 
-				// Works only while the form still sits at its CenterScreen start position. Doubling
-				// the screen X of the form's centre then gives the screen width, so a centre at 512
-				// yields 1024. The same applies to the height from the vertical centre.
+				// The form is centred on the screen first, as a slide stopped earlier may have moved it.
+				// Doubling the screen X of the form's centre then gives the screen width, so a centre
+				// at 512 yields 1024. The same applies to the height from the vertical centre.
+				this.CenterToScreen();
 				ScreenXRes=this.PointToScreen(new Point(this.Width/2,0)).X*2;
 				ScreenYRes=this.PointToScreen(new Point(0,this.Height/2)).Y*2;
-				// These fixed offsets pull the resting spot in from the right and bottom edges. Moving
-				// the form before this point would make the doubled values meaningless.
+				// These fixed offsets pull the resting spot in from the right and bottom edges.
 				ScreenXRes=ScreenXRes-3;
 				ScreenYRes=ScreenYRes-7;
 

@@ -12,7 +12,7 @@ namespace BrowseSafetly
 	/// </summary>
 	public class PopUpWindowWaiting : System.Windows.Forms.Form
 	{
-		private bool flagWorkingDuringRefreshingInternetOptions;
+		private volatile bool flagWorkingDuringRefreshingInternetOptions;
 		private IntPtr hWndTaskBar;
 		private int screenXRezolution;
 		private int screenYRezolution;
@@ -71,6 +71,9 @@ namespace BrowseSafetly
 		{
 			if(disposing)
 			{
+				// A slide thread still running is stopped before the form it moves is gone.
+				if(secondThread!=null)
+					secondThread.Abort();
 				if(components != null)
 				{
 					components.Dispose();
@@ -144,16 +147,18 @@ namespace BrowseSafetly
 		{
 			try
 			{
-				if(secondThread==null)
+				// Read once, as HideMe on another thread may clear it at any moment.
+				Thread runningThread=secondThread;
+				if(runningThread==null)
 				{
 					secondThread=new Thread(new ThreadStart(ShowMe_Threading));
 					secondThread.Start();
 				}
 				else
 				{
-					if(secondThread.IsAlive)
+					if(runningThread.IsAlive)
 					{
-						secondThread.Abort();
+						runningThread.Abort();
 					}
 					secondThread=null; 
 				}					
@@ -172,14 +177,17 @@ namespace BrowseSafetly
 		/// </summary>
 		private void ShowMe_Threading()
 		{
-			//The most top form location when access to him become accessible 			
-			this.Location = new Point(screenXRezolution-this.Width, screenYRezolution);
-			//Brind upper window in fron of the TaskBar
-			Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);
-
 			// The window was made on the thread that built this form, so that thread shows, moves,
 			// repaints and closes it: Mono's forms break when two threads change one window at once.
-			this.Invoke(new MethodInvoker(this.Show));
+			this.Invoke(new MethodInvoker(delegate
+			{
+				//The most top form location when access to him become accessible 			
+				this.Location = new Point(screenXRezolution-this.Width, screenYRezolution);
+				//Brind upper window in fron of the TaskBar
+				Win32Api.SetWindowPos(this.Handle,hWndTaskBar,this.Location.X,this.Location.Y,this.Size.Width,this.Size.Height,0x0040);
+
+				this.Show();
+			}));
 
 			//Attach this window to the right down corner of the screen
 			for(int i=0;i<this.Height;i=i+6)	
@@ -217,6 +225,17 @@ namespace BrowseSafetly
 
 			secondThread=null;
 			this.Invoke(new MethodInvoker(this.Close));
+		}
+
+		/// <summary>
+		/// While a slide thread is recorded, a close is refused: only HideMe, which ends that thread
+		/// and clears it first, closes the pop-up, so the thread never reaches a closed form.
+		/// </summary>
+		protected override void OnClosing(CancelEventArgs e)
+		{
+			if(secondThread!=null)
+				e.Cancel=true;
+			base.OnClosing(e);
 		}
 
 		protected override void OnPaint(PaintEventArgs e)

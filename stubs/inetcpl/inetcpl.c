@@ -5,8 +5,9 @@
  * with no title and a Button "&Custom Level...". A click on Custom Level opens "Security
  * Settings" (#32770) with a Button "OK" and, as a modal dialog does, is answered only after
  * Security Settings has closed; a click on OK is answered, then Security Settings closes. A close
- * request to Security Settings closes it; one to Internet Properties closes both and ends the
- * program. Messages come and are answered as the user32 stand-in (stubs/user32) sends them.
+ * request to Security Settings closes it; one to Internet Properties ends the program, but is
+ * ignored while Security Settings is open, as its owner is disabled under a modal dialog.
+ * Messages come and are answered as the user32 stand-in (stubs/user32) sends them.
  */
 #include <X11/Xlib.h>
 #include <X11/Xutil.h>
@@ -83,7 +84,7 @@ int main(void)
 		if(event.xclient.message_type != message)
 		{
 			/* A close request (WM_PROTOCOLS with WM_DELETE_WINDOW), the only other kind. */
-			if(event.xclient.window == internetProperties)
+			if(event.xclient.window == internetProperties && securitySettings == 0)
 				break;
 			if(event.xclient.window == securitySettings)
 				closeSecuritySettings();
