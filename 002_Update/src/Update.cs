@@ -7,7 +7,7 @@ namespace Update
 {
 	public class Update : System.Windows.Forms.Form
 	{
-		static bool flag = false;
+		static bool installUpdate = false;
 		
 		public Update()
 		{
@@ -21,31 +21,31 @@ namespace Update
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
-			if(flag == true)
+			if(installUpdate == true)
 			{
 				//Need to close all opened windows of the running program
-				IntPtr hWnd = (IntPtr)0;
+				IntPtr hWnd = IntPtr.Zero;
 				do
 				{
 					hWnd = Win32Api.FindWindow(null, "Change IE Security Settings Like Active Scripting Without Close Current IE Window");	// program main window (if the window is already closed FindWindow function will return NULL)
 					Win32Api.SendMessage(hWnd, 0x0010, 0, 0);	// WM_CLOSE: force to close the window
-				}while(hWnd != (IntPtr)0);
+				}while(hWnd != IntPtr.Zero);
 				
 				//Wait for the program to exit
 				System.Threading.Thread.Sleep(5000);
 			
 				//Perform cleanup installation
-				try{System.IO.File.Delete("Donors.xml");}catch(Exception ex){}
-				try{System.IO.File.Delete("ProgramStat.xml");}catch(Exception ex){}
-				try{System.IO.File.Delete("ReadMe.txt");}catch(Exception ex){}
-				try{System.IO.File.Delete("BrowseSafetly.exe");}catch(Exception ex){}
-				try{System.IO.File.Move("Donors.xml_", "Donors.xml");}catch(Exception ex){}
-				try{System.IO.File.Move("ProgramStat.xml_", "ProgramStat.xml");}catch(Exception ex){}
-				try{System.IO.File.Move("ReadMe.txt_", "ReadMe.txt");}catch(Exception ex){}
-				try{System.IO.File.Move("BrowseSafetly.exe_", "BrowseSafetly.exe");}catch(Exception ex){}
+				try{System.IO.File.Delete("Donors.xml");}catch(Exception){}
+				try{System.IO.File.Delete("ProgramStat.xml");}catch(Exception){}
+				try{System.IO.File.Delete("ReadMe.txt");}catch(Exception){}
+				try{System.IO.File.Delete("BrowseSafetly.exe");}catch(Exception){}
+				try{System.IO.File.Move("Donors.xml_", "Donors.xml");}catch(Exception){}
+				try{System.IO.File.Move("ProgramStat.xml_", "ProgramStat.xml");}catch(Exception){}
+				try{System.IO.File.Move("ReadMe.txt_", "ReadMe.txt");}catch(Exception){}
+				try{System.IO.File.Move("BrowseSafetly.exe_", "BrowseSafetly.exe");}catch(Exception){}
 				
 				//Run installed update
-				try{Process p = Process.Start("BrowseSafetly.exe");}catch(Exception ex){}
+				try{Process.Start("BrowseSafetly.exe");}catch(Exception){}
 			}
 			else
 				MessageBox.Show("Please run program 'BrowseSafetly.exe' and choose 'About' from context menu for update info", "Information about update process:");
@@ -59,16 +59,16 @@ namespace Update
 			{
 				if(args[0].Equals("YesBaby"))
 				{
-					flag = true;
+					installUpdate = true;
 				}
 				else
 				{
-					flag = false;
+					installUpdate = false;
 				}
 			}
 			else
 			{
-				flag = false;
+				installUpdate = false;
 			}
 			Application.Run(new Update());
 		}
