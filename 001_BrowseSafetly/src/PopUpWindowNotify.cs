@@ -266,8 +266,7 @@ namespace BrowseSafetly
 		{
 			// The gradient is inset 5 pixels on the left and top and 4 on the right and bottom.
 			// For the 147x118 client area this gives a 138x109 rectangle at (5,5).
-			Rectangle GradientRect=new Rectangle();
-			GradientRect=this.ClientRectangle;
+			Rectangle GradientRect=this.ClientRectangle;
 			GradientRect.Height=GradientRect.Height-9;
 			GradientRect.Width=GradientRect.Width-9;
 			GradientRect.X=GradientRect.X+5;
@@ -277,9 +276,8 @@ namespace BrowseSafetly
 			// repeat colours.
 			Random RandomColor = new Random();
 
-			int[] ArrRandom={0,1};
 			// A coin flip picks between a path gradient and a linear gradient.
-			if(ArrRandom[RandomColor.Next(0,2)]==0)
+			if(RandomColor.Next(0,2)==0)
 			{
 				System.Drawing.Drawing2D.GraphicsPath GPath=new System.Drawing.Drawing2D.GraphicsPath();
 				GPath.AddRectangle(GradientRect);

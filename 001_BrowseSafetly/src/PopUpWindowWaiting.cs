@@ -242,16 +242,14 @@ namespace BrowseSafetly
 		{
 			// The gradient is inset 5 pixels on the left and top and 4 on the right and bottom. A
 			// new Random per paint means colours change on every 50 ms refresh.
-			Rectangle GradientRect=new Rectangle();
-			GradientRect=this.ClientRectangle;
+			Rectangle GradientRect=this.ClientRectangle;
 			GradientRect.Height=GradientRect.Height-9;
 			GradientRect.Width=GradientRect.Width-9;
 			GradientRect.X=GradientRect.X+5;
 			GradientRect.Y=GradientRect.Y+5;
 			Random RandomColor = new Random();
 			
-			int[] ArrRandom={0,1};
-			if(ArrRandom[RandomColor.Next(0,2)]==0)
+			if(RandomColor.Next(0,2)==0)
 			{
 				System.Drawing.Drawing2D.GraphicsPath GPath=new System.Drawing.Drawing2D.GraphicsPath();
 				GPath.AddRectangle(GradientRect);
